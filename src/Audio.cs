@@ -1,0 +1,4 @@
+public enum Audio
+{
+    MONSTER_ATTACK
+}

@@ -1,0 +1,10 @@
+public class Fairy
+{
+    public enum Type
+    {
+        Normal,
+        Event
+    }
+
+    public Type type;
+}

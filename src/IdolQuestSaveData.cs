@@ -1,0 +1,8 @@
+namespace SaveGameSystems
+{
+    public class IdolQuestSaveData
+    {
+        public MissionSaveData MainMission;
+        public MissionSaveData[] SubMissions;
+    }
+}

@@ -1,0 +1,11 @@
+public class Monster
+{
+    public enum Type
+    {
+        Normal,
+        CoopNormal,
+        CoopBoss
+    }
+
+    public Type type;
+}

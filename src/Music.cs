@@ -1,0 +1,5 @@
+public enum Music
+{
+    BGM_INTRO,
+    BGM_LOOP
+}
