@@ -68,7 +68,7 @@ public static class Program
         if (UnityHost.HasQuit || loading.loadingText.text != touchText)
         {
             Show();
-            Console.WriteLine("Ended on the loading screen.");
+            Console.WriteLine(UnityHost.HasQuit ? "The game quit on the loading screen." : "Loading did not reach the touch-screen text.");
             return 0;
         }
 
