@@ -85,15 +85,15 @@ public class LoadingManager : MonoSingleton<LoadingManager> {
 		APCPAgent.Instance.connect(null);
 
         int currentStep = 0;
-        ParallelCoroutine parallelcoroutie = new ParallelCoroutine(this);
+        ParallelCoroutine parallelCoroutine = new ParallelCoroutine(this);
         // Each finished coroutine adds 0.05, so the three steps end at 0.15, just below the fixed
         // 0.17 that follows.
-        parallelcoroutie.OnStepComplete += () => UpdateLoadingBar(++currentStep * 0.05f);
-        parallelcoroutie.AddCoroutine(LoadAudioCoroutine());
-        parallelcoroutie.AddCoroutine(LoginGameServiceCoroutine());
-        parallelcoroutie.AddCoroutine(LoadGameSettingsCoroutine());
-        parallelcoroutie.Start();
-        yield return parallelcoroutie;
+        parallelCoroutine.OnStepComplete += () => UpdateLoadingBar(++currentStep * 0.05f);
+        parallelCoroutine.AddCoroutine(LoadAudioCoroutine());
+        parallelCoroutine.AddCoroutine(LoginGameServiceCoroutine());
+        parallelCoroutine.AddCoroutine(LoadGameSettingsCoroutine());
+        parallelCoroutine.Start();
+        yield return parallelCoroutine;
 
         // One frame passes after initializing before the first design event is sent.
         GameAnalyticsSDK.GameAnalytics.Initialize();
