@@ -63,12 +63,12 @@ public class MissionManager : MonoSingleton<MissionManager>, ISaveGameDataHandle
 
         public int CurrentProgress
         {
-            get { return (int) currentProgress; }
+            get { return currentProgress; }
         }
 
         public int Target
         {
-            get { return (int) currentTarget; }
+            get { return currentTarget; }
         }
 
         public RewardItemData[] Rewards
@@ -118,7 +118,7 @@ public class MissionManager : MonoSingleton<MissionManager>, ISaveGameDataHandle
 
         public int CompletedRounds
         {
-            get { return (int) completedRounds; }
+            get { return completedRounds; }
         }
 
         public bool IsMissionComplete
@@ -164,7 +164,7 @@ public class MissionManager : MonoSingleton<MissionManager>, ISaveGameDataHandle
             }
             else
             {
-                targetModifier = (float)saveData.Modifier;
+                targetModifier = saveData.Modifier;
                 SetProgress(saveData);
             }
         }
@@ -453,12 +453,12 @@ public class MissionManager : MonoSingleton<MissionManager>, ISaveGameDataHandle
             TriggerMissionObjective(Objective.QueenSpawnUnlocked);
         };
 
-        MonoSingleton<FairyManager>.Instance.OnFairyActivated += (a) =>
+        MonoSingleton<FairyManager>.Instance.OnFairyActivated += (fairy) =>
         {
             TriggerMissionObjective(Objective.FairiesCollected);
         };
 
-        MonsterSystem.Instance.OnMonsterDied += (a) =>
+        MonsterSystem.Instance.OnMonsterDied += (monster) =>
         {
             TriggerMissionObjective(Objective.ReptilesKilled);
         };
