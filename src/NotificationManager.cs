@@ -103,10 +103,9 @@ public class NotificationManager : MonoSingleton<NotificationManager>
 
                 if (ParseUtils.CheckTaskSuccess("GetTournamentTimeForNotificationAsync", task, timeout))
                 {
-                    var result = task.Result;
                     // The backend returns seconds until the end, counted from the local clock:
                     // 7200 at 10:00 gives 12:00.
-                    NextTournamentEndDate = DateTime.Now.AddSeconds(result);
+                    NextTournamentEndDate = DateTime.Now.AddSeconds(task.Result);
                     isSuccess = true;
                 }
             }
